@@ -801,7 +801,13 @@ public class frmMain : Form
 
     #region Methods
 
-    
+    [STAThread]
+    static void Main()
+    {
+        Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
+        Application.Run(new frmMain());
+    }
+
     private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
     {
           MessageBox.Show (MyException.DisplayMessage (e.Exception));
@@ -1483,7 +1489,7 @@ public class frmMain : Form
                 {
                     str_working_mfield = (string) arr_FileResults[intLoopControl];
 
-                    if (str_working_mfield.StartsWith("245") == true)
+                    if (ck_filing_characters.Checked && str_working_mfield.StartsWith("245") == true)
                         {
                             str_working_mfield = ProcessFiling(str_working_mfield);
                         }
@@ -1612,6 +1618,7 @@ public class frmMain : Form
             string filename = tempName;
 
             System.IO.StreamWriter x_out10 = new System.IO.StreamWriter(filename, false, myEncoding);
+            x_out10.NewLine = "\r\n";
             string strLine = "";
 
             ExcelDb x_excel = new ExcelDb();
@@ -1961,7 +1968,7 @@ public class frmMain : Form
         {
             if (P3_ck_constant.Checked == true)
             {
-                lngpos = P3_lst_fields.Items.Count + 100;
+                lngpos = -1;
             }
             else
             {
