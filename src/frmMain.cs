@@ -1194,6 +1194,7 @@ public class frmMain : Form
                     if ((udtFields.lng_Tab < output_array.Length && udtFields.str_MARC_Field.Trim().Length != 0))
                     {
                         // traverse the mappings
+                        passed = false;
                         intpointer = FindLast(arr_FileResults, x_strLocationIndicator);
                         if (intpointer < 0) { intpointer = 0; }
                         for (jointloop = intpointer; jointloop < arr_FileResults.Count; jointloop++)

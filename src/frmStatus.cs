@@ -36,7 +36,7 @@ public class frmStatus : Form
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
         this.Name = "frmStatus";
         this.ShowInTaskbar = false;
-        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = "MarcEdit Delimited Text Translator";
         this.ResumeLayout(false);
     }

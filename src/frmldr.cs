@@ -95,7 +95,7 @@ public class frmldr : Form
         this.MaximizeBox = false;
         this.MinimizeBox = false;
         this.Name = "frmldr";
-        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = "Edit LDR/008";
         this.ResumeLayout(false);
         this.PerformLayout();

@@ -33,17 +33,17 @@ public class TranslateTests
     public void ConstantWithoutField_IsWrittenInEveryRecordAndCanBeEdited()
     {
         frmMain objForm = Ui.Preview(Books());
+        Ui.AddArgument(objForm, 0, "245$a", "00", "");
         Ui.Get<CheckBox>(objForm, "P3_ck_constant").Checked = true;
         Ui.AddArgument(objForm, -1, "040$aXYZ", "", "");
         ListBox objArgs = Ui.Get<ListBox>(objForm, "P3_lst_args");
-        Assert.Equal("-1  040$aXYZ  1", objArgs.Items[0]);
+        Assert.Equal("-1  040$aXYZ  1", objArgs.Items[1]);
 
-        objArgs.SelectedIndex = 0;
+        objArgs.SelectedIndex = 1;
         Ui.Click(objForm, "toolStripMenuItem2_Click");
         Assert.Equal(-1, Ui.Get<ComboBox>(objForm, "P3_lst_fields").SelectedIndex);
         Assert.Equal("040$aXYZ", Ui.Get<TextBox>(objForm, "P3_txt_mapto").Text);
         Ui.Get<Button>(objForm, "P3_cmd_Apply").PerformClick();
-        Ui.AddArgument(objForm, 0, "245$a", "00", "");
 
         string str_mrk = Ui.Finish(objForm);
 
