@@ -73,7 +73,7 @@ public class mglobal
     {
         objDialog.InitialDirectory = str_path;
         objDialog.Filter = str_filter;
-        objDialog.DefaultExt = str_ext.TrimStart('.');
+        objDialog.DefaultExt = str_ext;
         objDialog.Title = str_title;
         string str_file = "";
         if (objDialog.ShowDialog() == DialogResult.OK)
