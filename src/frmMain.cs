@@ -2142,7 +2142,7 @@ private void Normalize_File(string sFile)
 
             strBuffer = strBuffer.Replace("\r\n", "{mynewline}");
             strBuffer = strBuffer.Replace("\n", " ");
-            strBuffer = strBuffer.Replace("{mynewline}", Environment.NewLine);
+            strBuffer = strBuffer.Replace("{mynewline}", "\r\n");
             temp_write.Write (strBuffer);
         }
         temp_write.Close();
@@ -2165,6 +2165,7 @@ private void Normalize_File(string sFile)
 
         cglobal.cxmlini.GetSettings(cglobal.mglobal.XMLPath(), "settings", "open", Application.StartupPath, ref str_open_path);
         arr_args.Clear();
+        P3_lst_args.Items.Clear();
 
         strFilter = "Delimited Text Translator (*.mrd)|*.mrd|All Files (*.*)|*.*";
         strReturn = cglobal.mglobal.OpenFile(str_open_path, strFilter, "mrd", cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "global", "tooltip/open", "Open File"));

@@ -95,6 +95,7 @@ public class ArgumentTests
         char RS = (char)30;
         File.WriteAllText(str_template, "0" + RS + "10" + RS + "245$a" + RS + "." + RS + "0" + RS + "0\r\n\r\n1\t\\\\\t100$a\t\t0\t0\r\n");
         frmMain objForm = Ui.Preview(Ui.TextFile("Title\tAuthor"));
+        Ui.AddArgument(objForm, 0, "650$a", "", "");
 
         using (new Modal(Modal.Choose(str_template)))
         {

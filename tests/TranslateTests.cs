@@ -15,18 +15,23 @@ public class TranslateTests
     [Fact]
     public void Finish_WritesOneRecordPerLine()
     {
-        frmMain objForm = Ui.Preview(Books());
-        Ui.AddArgument(objForm, 0, "245$a", "10", ".");
-        Ui.AddArgument(objForm, 1, "100$a", "1", "");
-        Ui.AddArgument(objForm, 2, "260$c", "", "");
+        // Finish rewrites the source; translating it again gives the same records
+        string str_source = Books();
+        for (int i = 0; i < 2; i++)
+        {
+            frmMain objForm = Ui.Preview(str_source);
+            Ui.AddArgument(objForm, 0, "245$a", "10", ".");
+            Ui.AddArgument(objForm, 1, "100$a", "1", "");
+            Ui.AddArgument(objForm, 2, "260$c", "", "");
 
-        string str_mrk = Ui.Finish(objForm);
+            string str_mrk = Ui.Finish(objForm);
 
-        string str_head = "=LDR  00000nam  2200000Ia 45e0\n=008  " + DateTime.Now.ToString("yyMMdd") + "s9999\\\\\\\\xx\\\\\\\\\\\\\\\\\\\\\\\\000\\0\\und\\d\n";
-        Assert.Equal(
-            str_head + "=100  1\\$aGrahame, Kenneth\n=245  14$aThe wind in the willows.\n=260  \\\\$c1908\n\n" +
-            str_head + "=100  1\\$aDickens, Charles\n=245  12$aA tale of two cities.\n=260  \\\\$c1859\n\n",
-            str_mrk.Replace("\r\n", "\n"));
+            string str_head = "=LDR  00000nam  2200000Ia 45e0\n=008  " + DateTime.Now.ToString("yyMMdd") + "s9999\\\\\\\\xx\\\\\\\\\\\\\\\\\\\\\\\\000\\0\\und\\d\n";
+            Assert.Equal(
+                str_head + "=100  1\\$aGrahame, Kenneth\n=245  14$aThe wind in the willows.\n=260  \\\\$c1908\n\n" +
+                str_head + "=100  1\\$aDickens, Charles\n=245  12$aA tale of two cities.\n=260  \\\\$c1859\n\n",
+                str_mrk.Replace("\r\n", "\n"));
+        }
     }
 
     [Fact]
