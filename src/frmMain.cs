@@ -1340,7 +1340,7 @@ public class frmMain : Form
                             // go ahead and add a arr_FileResults...
                             if (udtFields.lng_Tab < 0)
                             {
-                                arr_FileResults.Add(udtFields.str_MARC_Field.Substring(0, 3) + "  " + udtFields.str_Indicators + udtFields.str_MARC_Field.Substring(3) + udtFields.str_Punc);
+                                arr_FileResults.Add(udtFields.str_MARC_Field.Substring(0, Math.Max(3, x_strLocationIndicator.Length)) + "  " + udtFields.str_Indicators + udtFields.str_MARC_Field.Substring(Math.Max(3, x_strLocationIndicator.Length)) + udtFields.str_Punc);
                                 passed = true;
                                 int_Location++;
                             }
@@ -1899,7 +1899,7 @@ public class frmMain : Form
                 // Parse....
             if (qual != "")
                 {
-                    string delimparser = Regex.Escape(del) + "(?=(?:[^\"]*\"[^\"]*\")*(?![^\"]*\"))";
+                    string delimparser = Regex.Escape(del) + "(?=(?:[^\"]*\"[^\"]*\")*(?![^\"]*\"))".Replace("\"", Regex.Escape(qual));
                     Regex parsethis = new Regex(delimparser);
                     output_array1 = parsethis.Split(str1);
                     string qualcontrol;

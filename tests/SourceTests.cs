@@ -57,16 +57,19 @@ public class SourceTests
     [Fact]
     public void OtherDelimiterAndQualifier_SplitTheSnapshot()
     {
-        frmMain objForm = Ui.Open();
-        objForm.P2_Delimiter.SelectedItem = "Other";
-        Assert.True(Ui.Get<TextBox>(objForm, "P2_txt_Char").Enabled);
-        Ui.Get<TextBox>(objForm, "P2_txt_Char").Text = "{124}";
-        Ui.Get<TextBox>(objForm, "P2_txt_qual").Text = "\"";
+        foreach (string str_qual in new string[] { "\"", "'" })
+        {
+            frmMain objForm = Ui.Open();
+            objForm.P2_Delimiter.SelectedItem = "Other";
+            Assert.True(Ui.Get<TextBox>(objForm, "P2_txt_Char").Enabled);
+            Ui.Get<TextBox>(objForm, "P2_txt_Char").Text = "{124}";
+            Ui.Get<TextBox>(objForm, "P2_txt_qual").Text = str_qual;
 
-        Ui.Next(objForm, Ui.TextFile("\"Grahame|Kenneth\"|\"1908\""), Path.Combine(Ui.NewFolder(), "out.mrk"));
+            Ui.Next(objForm, Ui.TextFile(str_qual + "Grahame|Kenneth" + str_qual + "|" + str_qual + "1908" + str_qual), Path.Combine(Ui.NewFolder(), "out.mrk"));
 
-        Assert.Equal(new string[] { "Grahame|Kenneth", "1908" }, Row(objForm, 0));
-        objForm.Close();
+            Assert.Equal(new string[] { "Grahame|Kenneth", "1908" }, Row(objForm, 0));
+            objForm.Close();
+        }
     }
 
     [Fact]

@@ -49,10 +49,16 @@ public class TranslateTests
         Assert.Equal(-1, Ui.Get<ComboBox>(objForm, "P3_lst_fields").SelectedIndex);
         Assert.Equal("040$aXYZ", Ui.Get<TextBox>(objForm, "P3_txt_mapto").Text);
         Ui.Get<Button>(objForm, "P3_cmd_Apply").PerformClick();
+        // joined, it keeps its tag
+        Ui.Get<CheckBox>(objForm, "P3_ck_constant").Checked = true;
+        Ui.AddArgument(objForm, -1, "500$aNote", "", "");
+        objArgs.SetSelected(2, true);
+        Ui.Click(objForm, "joinItemsToolStripMenuItem_Click");
 
         string str_mrk = Ui.Finish(objForm);
 
         Assert.Equal(2, str_mrk.Split(new string[] { "=040  \\\\$aXYZ\n" }, StringSplitOptions.None).Length - 1);
+        Assert.Equal(2, str_mrk.Split(new string[] { "=500  \\\\$aNote\n" }, StringSplitOptions.None).Length - 1);
     }
 
     [Fact]
