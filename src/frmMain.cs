@@ -8,7 +8,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Resources;
-using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -1080,8 +1079,6 @@ public class frmMain : Form
 
         // start building....
 
-         // [Function x01_36126]
-        // [Description]
         // Set the current date in the 008
 
         temp = Convert.ToString(System.DateTime.Now.Year);
@@ -1112,8 +1109,6 @@ public class frmMain : Form
         int_Location = 1;
 
 
-        // [Function x01t_14]
-        // [Description]
         // This function opens and reformats the input file ...Notice when
         // processing an array, the original data must be retained.
  
@@ -1270,7 +1265,6 @@ public class frmMain : Form
                                                         arr_FileResults[jointloop] = tmpFormatting + output_array[udtFields.lng_Tab] + udtFields.str_Punc;
                                                     }
                                                 }
-                                                // [/Function x01t_14]
                                             }
                                             else
                                             {
@@ -1324,7 +1318,6 @@ public class frmMain : Form
                                             }
                                         }
                                     }
-                                    // [/Function00x00410]
 
 #endregion
                                 }
@@ -1334,8 +1327,6 @@ public class frmMain : Form
 
                         if (passed == false)
                         {
-                            // [Function x01_16]
-                            // [Description]
                             // Test to see if is constant...No?  Then
                             // go ahead and add a arr_FileResults...
                             if (udtFields.lng_Tab < 0)
@@ -1398,7 +1389,6 @@ public class frmMain : Form
                         }
 
 
-                        // [/Function x01_16]
                     }
                     System.Windows.Forms.Application.DoEvents();
                 }
@@ -1456,8 +1446,6 @@ public class frmMain : Form
                     }
                     
 
-                    // [Function x01_34681]
-                    // [Description]
                     // add 008 here after all fields have been analyzed...
                     arr_FileResults.Add(str_Working008);
                 }
@@ -1472,7 +1460,6 @@ public class frmMain : Form
 
                 if (ck_sort.Checked) { arr_FileResults.Sort(); }
 
-                // [/Function x01_34681]
 
                 if (str_LOC.Length > 0)
                 {
