@@ -39,9 +39,9 @@ public class frmMain : Form
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
     private System.Windows.Forms.ToolStripMenuItem deleteItemsToolStripMenuItem;
-    private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+    private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
     private System.Windows.Forms.ToolStripMenuItem joinItemsToolStripMenuItem;
-    private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
+    private System.Windows.Forms.ToolStripMenuItem editItemToolStripMenuItem;
     private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
     private System.Windows.Forms.Label lbSheet;
     private System.Windows.Forms.TextBox txt_Sheet;
@@ -52,7 +52,7 @@ public class frmMain : Form
     private System.Windows.Forms.CheckBox ck_filing_characters;
     private System.Windows.Forms.CheckBox ck_sort;
     private System.Windows.Forms.CheckBox P3_ck_save_args;
-    private System.Windows.Forms.Button button2;
+    private System.Windows.Forms.Button P3_cmd_load;
     private System.Windows.Forms.ListBox P3_lst_args;
     private System.Windows.Forms.Label label1;
     private System.Windows.Forms.GroupBox groupBox1;
@@ -69,14 +69,14 @@ public class frmMain : Form
     private System.Windows.Forms.Label P3_lb_select;
     private System.Windows.Forms.GroupBox groupBox4;
     private System.Windows.Forms.CheckBox ck_unicode;
-    private System.Windows.Forms.LinkLabel linkLabel1;
+    private System.Windows.Forms.LinkLabel lnkLDR;
     private System.Windows.Forms.GroupBox groupBox3;
     private System.Windows.Forms.TextBox P2_txt_Char;
     private System.Windows.Forms.Label P2_lb_Other;
     internal System.Windows.Forms.ComboBox P2_Delimiter;
     private System.Windows.Forms.Label P2_lb_Delimiter;
     private System.Windows.Forms.TextBox P2_txt_qual;
-    private System.Windows.Forms.Label P2_txt_qualifier;
+    private System.Windows.Forms.Label P2_lb_qualifier;
     private System.Windows.Forms.PictureBox pictDown;
     private System.Windows.Forms.PictureBox pictUp;
 
@@ -138,14 +138,14 @@ public class frmMain : Form
         this.P_Two = new System.Windows.Forms.Panel();
         this.groupBox4 = new System.Windows.Forms.GroupBox();
         this.ck_unicode = new System.Windows.Forms.CheckBox();
-        this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+        this.lnkLDR = new System.Windows.Forms.LinkLabel();
         this.groupBox3 = new System.Windows.Forms.GroupBox();
         this.P2_txt_Char = new System.Windows.Forms.TextBox();
         this.P2_lb_Other = new System.Windows.Forms.Label();
         this.P2_Delimiter = new System.Windows.Forms.ComboBox();
         this.P2_lb_Delimiter = new System.Windows.Forms.Label();
         this.P2_txt_qual = new System.Windows.Forms.TextBox();
-        this.P2_txt_qualifier = new System.Windows.Forms.Label();
+        this.P2_lb_qualifier = new System.Windows.Forms.Label();
         this.pictureBox1 = new System.Windows.Forms.PictureBox();
         this.cmd_open = new System.Windows.Forms.PictureBox();
         this.txt_Sheet = new System.Windows.Forms.TextBox();
@@ -165,13 +165,13 @@ public class frmMain : Form
         this.ck_filing_characters = new System.Windows.Forms.CheckBox();
         this.ck_sort = new System.Windows.Forms.CheckBox();
         this.P3_ck_save_args = new System.Windows.Forms.CheckBox();
-        this.button2 = new System.Windows.Forms.Button();
+        this.P3_cmd_load = new System.Windows.Forms.Button();
         this.P3_lst_args = new System.Windows.Forms.ListBox();
         this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
-        this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+        this.editItemToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
         this.deleteItemsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
+        this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
         this.joinItemsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.label1 = new System.Windows.Forms.Label();
         this.groupBox1 = new System.Windows.Forms.GroupBox();
@@ -232,7 +232,7 @@ public class frmMain : Form
         // groupBox4
         // 
         this.groupBox4.Controls.Add(this.ck_unicode);
-        this.groupBox4.Controls.Add(this.linkLabel1);
+        this.groupBox4.Controls.Add(this.lnkLDR);
         this.groupBox4.Location = new System.Drawing.Point(50, 405);
         this.groupBox4.Name = "groupBox4";
         this.groupBox4.Size = new System.Drawing.Size(427, 105);
@@ -248,17 +248,17 @@ public class frmMain : Form
         this.ck_unicode.TabIndex = 17;
         this.ck_unicode.Text = "UTF-8 Encoded";
         // 
-        // linkLabel1
+        // lnkLDR
         // 
-        this.linkLabel1.AutoSize = true;
-        this.linkLabel1.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
-        this.linkLabel1.Location = new System.Drawing.Point(14, 35);
-        this.linkLabel1.Name = "linkLabel1";
-        this.linkLabel1.Size = new System.Drawing.Size(108, 23);
-        this.linkLabel1.TabIndex = 16;
-        this.linkLabel1.TabStop = true;
-        this.linkLabel1.Text = "Edit LDR/008";
-        this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+        this.lnkLDR.AutoSize = true;
+        this.lnkLDR.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
+        this.lnkLDR.Location = new System.Drawing.Point(14, 35);
+        this.lnkLDR.Name = "lnkLDR";
+        this.lnkLDR.Size = new System.Drawing.Size(108, 23);
+        this.lnkLDR.TabIndex = 16;
+        this.lnkLDR.TabStop = true;
+        this.lnkLDR.Text = "Edit LDR/008";
+        this.lnkLDR.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkLDR_LinkClicked);
         // 
         // groupBox3
         // 
@@ -267,7 +267,7 @@ public class frmMain : Form
         this.groupBox3.Controls.Add(this.P2_Delimiter);
         this.groupBox3.Controls.Add(this.P2_lb_Delimiter);
         this.groupBox3.Controls.Add(this.P2_txt_qual);
-        this.groupBox3.Controls.Add(this.P2_txt_qualifier);
+        this.groupBox3.Controls.Add(this.P2_lb_qualifier);
         this.groupBox3.Location = new System.Drawing.Point(48, 248);
         this.groupBox3.Name = "groupBox3";
         this.groupBox3.Size = new System.Drawing.Size(430, 136);
@@ -326,14 +326,14 @@ public class frmMain : Form
         this.P2_txt_qual.Size = new System.Drawing.Size(62, 30);
         this.P2_txt_qual.TabIndex = 17;
         // 
-        // P2_txt_qualifier
+        // P2_lb_qualifier
         // 
-        this.P2_txt_qualifier.AutoSize = true;
-        this.P2_txt_qualifier.Location = new System.Drawing.Point(269, 52);
-        this.P2_txt_qualifier.Name = "P2_txt_qualifier";
-        this.P2_txt_qualifier.Size = new System.Drawing.Size(70, 23);
-        this.P2_txt_qualifier.TabIndex = 16;
-        this.P2_txt_qualifier.Text = "Qualifier";
+        this.P2_lb_qualifier.AutoSize = true;
+        this.P2_lb_qualifier.Location = new System.Drawing.Point(269, 52);
+        this.P2_lb_qualifier.Name = "P2_lb_qualifier";
+        this.P2_lb_qualifier.Size = new System.Drawing.Size(70, 23);
+        this.P2_lb_qualifier.TabIndex = 16;
+        this.P2_lb_qualifier.Text = "Qualifier";
         // 
         // pictureBox1
         // 
@@ -470,7 +470,7 @@ public class frmMain : Form
         this.groupBox2.Controls.Add(this.ck_filing_characters);
         this.groupBox2.Controls.Add(this.ck_sort);
         this.groupBox2.Controls.Add(this.P3_ck_save_args);
-        this.groupBox2.Controls.Add(this.button2);
+        this.groupBox2.Controls.Add(this.P3_cmd_load);
         this.groupBox2.Controls.Add(this.P3_lst_args);
         this.groupBox2.Location = new System.Drawing.Point(25, 358);
         this.groupBox2.Name = "groupBox2";
@@ -542,14 +542,14 @@ public class frmMain : Form
         this.P3_ck_save_args.TabIndex = 50;
         this.P3_ck_save_args.Text = "Save Template";
         // 
-        // button2
+        // P3_cmd_load
         // 
-        this.button2.Location = new System.Drawing.Point(377, 181);
-        this.button2.Name = "button2";
-        this.button2.Size = new System.Drawing.Size(133, 38);
-        this.button2.TabIndex = 53;
-        this.button2.Text = "&Load Template";
-        this.button2.Click += new System.EventHandler(this.button2_Click);
+        this.P3_cmd_load.Location = new System.Drawing.Point(377, 181);
+        this.P3_cmd_load.Name = "P3_cmd_load";
+        this.P3_cmd_load.Size = new System.Drawing.Size(133, 38);
+        this.P3_cmd_load.TabIndex = 53;
+        this.P3_cmd_load.Text = "&Load Template";
+        this.P3_cmd_load.Click += new System.EventHandler(this.P3_cmd_load_Click);
         // 
         // P3_lst_args
         // 
@@ -568,20 +568,20 @@ public class frmMain : Form
         this.contextMenuStrip1.Font = new System.Drawing.Font("Arial Unicode MS", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
         this.contextMenuStrip1.ImageScalingSize = new System.Drawing.Size(20, 20);
         this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.toolStripMenuItem2,
+        this.editItemToolStripMenuItem,
         this.toolStripSeparator1,
         this.deleteItemsToolStripMenuItem,
-        this.toolStripMenuItem1,
+        this.toolStripSeparator2,
         this.joinItemsToolStripMenuItem});
         this.contextMenuStrip1.Name = "contextMenuStrip1";
         this.contextMenuStrip1.Size = new System.Drawing.Size(167, 94);
         // 
-        // toolStripMenuItem2
+        // editItemToolStripMenuItem
         // 
-        this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-        this.toolStripMenuItem2.Size = new System.Drawing.Size(166, 26);
-        this.toolStripMenuItem2.Text = "Edit Item";
-        this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+        this.editItemToolStripMenuItem.Name = "editItemToolStripMenuItem";
+        this.editItemToolStripMenuItem.Size = new System.Drawing.Size(166, 26);
+        this.editItemToolStripMenuItem.Text = "Edit Item";
+        this.editItemToolStripMenuItem.Click += new System.EventHandler(this.editItemToolStripMenuItem_Click);
         // 
         // toolStripSeparator1
         // 
@@ -595,10 +595,10 @@ public class frmMain : Form
         this.deleteItemsToolStripMenuItem.Text = "Delete Items";
         this.deleteItemsToolStripMenuItem.Click += new System.EventHandler(this.deleteItemsToolStripMenuItem_Click);
         // 
-        // toolStripMenuItem1
+        // toolStripSeparator2
         // 
-        this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-        this.toolStripMenuItem1.Size = new System.Drawing.Size(163, 6);
+        this.toolStripSeparator2.Name = "toolStripSeparator2";
+        this.toolStripSeparator2.Size = new System.Drawing.Size(163, 6);
         // 
         // joinItemsToolStripMenuItem
         // 
@@ -2144,7 +2144,7 @@ private void Normalize_File(string sFile)
         return s;
     }
 
-    private void button2_Click(object sender, EventArgs e)
+    private void P3_cmd_load_Click(object sender, EventArgs e)
     {
         string strFilter;
         string strReturn;
@@ -2251,7 +2251,7 @@ private void Normalize_File(string sFile)
     }
 
 
-    private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+    private void lnkLDR_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
         me_tabbed.frmldr objfrmldr = new me_tabbed.frmldr();
         objfrmldr.objParent = this;
@@ -2299,7 +2299,7 @@ private void Normalize_File(string sFile)
     {
     }
      internal bool suppress_messages = false;
-    private void toolStripMenuItem2_Click(object sender, EventArgs e)
+    private void editItemToolStripMenuItem_Click(object sender, EventArgs e)
     {
         //Edit the selected item....
         //Copy values to the edit screen..

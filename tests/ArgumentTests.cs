@@ -57,7 +57,7 @@ public class ArgumentTests
         ListBox objArgs = Ui.Get<ListBox>(objForm, "P3_lst_args");
 
         objArgs.SelectedIndex = 1;
-        Ui.Click(objForm, "toolStripMenuItem2_Click");
+        Ui.Click(objForm, "editItemToolStripMenuItem_Click");
         Assert.Equal(1, Ui.Get<ComboBox>(objForm, "P3_lst_fields").SelectedIndex);
         Ui.Get<TextBox>(objForm, "P3_txt_mapto").Text = "700$a";
         Ui.Get<Button>(objForm, "P3_cmd_Apply").PerformClick();
@@ -99,7 +99,7 @@ public class ArgumentTests
 
         using (new Modal(Modal.Choose(str_template)))
         {
-            Ui.Get<Button>(objForm, "button2").PerformClick();
+            Ui.Get<Button>(objForm, "P3_cmd_load").PerformClick();
         }
 
         Assert.Equal(new object[] { "0  245$a  0", "1  100$a  0" }, Listed(objForm));

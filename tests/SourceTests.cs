@@ -132,8 +132,8 @@ public class SourceTests
                 Modal.Press("OK")(objDialog);
             }))
         {
-            Ui.Click(objForm, "linkLabel1_LinkClicked");
-            Ui.Click(objForm, "linkLabel1_LinkClicked");
+            Ui.Click(objForm, "lnkLDR_LinkClicked");
+            Ui.Click(objForm, "lnkLDR_LinkClicked");
         }
         Assert.Equal("00000nam  2200000Ia 45e0", str_opened);
 

@@ -45,7 +45,7 @@ public class TranslateTests
         Assert.Equal("-1  040$aXYZ  1", objArgs.Items[1]);
 
         objArgs.SelectedIndex = 1;
-        Ui.Click(objForm, "toolStripMenuItem2_Click");
+        Ui.Click(objForm, "editItemToolStripMenuItem_Click");
         Assert.Equal(-1, Ui.Get<ComboBox>(objForm, "P3_lst_fields").SelectedIndex);
         Assert.Equal("040$aXYZ", Ui.Get<TextBox>(objForm, "P3_txt_mapto").Text);
         Ui.Get<Button>(objForm, "P3_cmd_Apply").PerformClick();
