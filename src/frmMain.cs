@@ -100,18 +100,14 @@ public class frmMain : Form
 
         cglobal.gfrmMain = this;
 
-        mglobal mglobalNew = new mglobal();
-        cxmlini cxmliniNew = new cxmlini();
-        
-        cglobal.mglobal = mglobalNew;
-        cglobal.cxmlini = cxmliniNew;
+        cglobal.mglobal = new mglobal();
+        cglobal.cxmlini = new cxmlini();
         
         cglobal.cxmlini.GetSettings(cglobal.mglobal.XMLPath(), "settings", "language_pack", "us-english.xml", ref str);
         cglobal.Lang_Path = str;
         cglobal.gLanguage = "us-english";
         
-        XmlDocument objXMLDoc = cglobal.cxmlini.LoadDictionary(cglobal.mglobal.LangPath(cglobal.Lang_Path));
-        cglobal.objDoc = objXMLDoc;
+        cglobal.objDoc = cglobal.cxmlini.LoadDictionary(cglobal.mglobal.LangPath(cglobal.Lang_Path));
         
         InitializeComponent();
         LoadForm();
@@ -891,7 +887,6 @@ public class frmMain : Form
     private void P3_cmd_finish_Click(object sender, EventArgs e)
     {
         T_Fields udtFields = new T_Fields();
-        ArrayList arr_FileResults = new ArrayList();
 
         if (oldClipData != null)
         {
@@ -924,14 +919,12 @@ public class frmMain : Form
         if (P3_ck_save_args.Checked == true)
         {
             str_filter = "Delimited Text Translator Template (*.mrd)|*.mrd|All Files|*.*";
-            string str_chosen_file = "untitled";
-            str_chosen_file = cglobal.mglobal.SaveFile(str_open_path, str_filter, "mrd", cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "global", "tooltip/save", "Save File"));
-            if (str_chosen_file.ToLower() == "untitled")
+            str_save_file = cglobal.mglobal.SaveFile(str_open_path, str_filter, "mrd", cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "global", "tooltip/save", "Save File"));
+            if (str_save_file.ToLower() == "untitled")
             {
-                str_chosen_file = "";
+                str_save_file = "";
             }
 
-            str_save_file = str_chosen_file;
             
 
             if (str_save_file.Trim().Length != 0)
@@ -1059,8 +1052,7 @@ public class frmMain : Form
                 {
                     if (!suppress_messages)
                     {
-                        string _cc = cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/no_save", "Template file could not be written...Quitting.");
-                        cglobal.mglobal.RaiseMessage(_cc);
+                        cglobal.mglobal.RaiseMessage(cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/no_save", "Template file could not be written...Quitting."));
                     }
                     return;
                 }
@@ -1085,16 +1077,14 @@ public class frmMain : Form
         str_LOC = temp.Substring(2);
         
         
-        string value008 = "";
         if (b_unimarc == false)
         {
-            value008 = "008  " + str_LOC + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + con_008;
+            str_Final008 = "008  " + str_LOC + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + con_008;
         }
         else
         {
-            value008 = "100  \\\\$a" + System.DateTime.Now.Year.ToString("0000") + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + con_008;
+            str_Final008 = "100  \\\\$a" + System.DateTime.Now.Year.ToString("0000") + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + con_008;
         }
-        str_Final008 = value008;
 
 
         // INITIALIZE LOCATION FOR FIELDS
@@ -1517,8 +1507,6 @@ public class frmMain : Form
         string tmp_245_chars;
         int new_ind2 = 0;
         
-        tmp_245_ind2 = tmp_string;
-
    
         tmp_245 = tmp_string.Substring(0, 3);
         tmp_ind = tmp_string.Substring(5,1);
@@ -1556,8 +1544,7 @@ public class frmMain : Form
 
     private string Normalize(string s)
     {
-        string returnstring = "";
-        returnstring = s.Replace("\r\n", " ");
+        string returnstring = s.Replace("\r\n", " ");
         returnstring = returnstring.Replace("\r", " ");
         returnstring = returnstring.Replace("\n", " ");
         returnstring = returnstring.Replace("\t", " ");
@@ -1602,8 +1589,7 @@ public class frmMain : Form
 
         if ((import.ToLower().EndsWith("xls")) || (import.ToLower().EndsWith("mdb")) || (import.ToLower().EndsWith("xlsx")))
         {
-            string tempName = System.IO.Path.GetTempFileName();
-            string filename = tempName;
+            string filename = System.IO.Path.GetTempFileName();
 
             System.IO.StreamWriter x_temp = new System.IO.StreamWriter(filename, false, myEncoding);
             x_temp.NewLine = "\r\n";
@@ -1705,9 +1691,7 @@ public class frmMain : Form
             }
             if (output.Trim().Length == 0)
             {
-                string _cc = cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "messages", "general/output_undefined", "Destination/Output file cannot be left undefined.");
-               
-                cglobal.mglobal.RaiseMessage(_cc);
+                cglobal.mglobal.RaiseMessage(cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "messages", "general/output_undefined", "Destination/Output file cannot be left undefined."));
             }
             
             
@@ -1733,7 +1717,7 @@ public class frmMain : Form
             {
                 if (a_source.Peek() > -1)
                 {
-                    arr_preview[y] = Convert.ToString(a_source.ReadLine());
+                    arr_preview[y] = a_source.ReadLine();
                 }
                 else {
                     arr_preview[y] = "";
@@ -1960,8 +1944,7 @@ public class frmMain : Form
             }
             else
             {
-                string _cc = cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "messages", "general/field_undefined", "Field cannot be left undefined.");
-                cglobal.mglobal.RaiseMessage(_cc);
+                cglobal.mglobal.RaiseMessage(cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "messages", "general/field_undefined", "Field cannot be left undefined."));
                 return ;
             }
         }
@@ -1972,8 +1955,7 @@ public class frmMain : Form
 
         if (P3_txt_mapto.Text.Trim().Length == 0)
         {
-            string _cc = cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/map_to_undefined", "Map to field cannot be left undefined.");
-            cglobal.mglobal.RaiseMessage(_cc);
+            cglobal.mglobal.RaiseMessage(cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/map_to_undefined", "Map to field cannot be left undefined."));
             return;
         }
 
@@ -1999,8 +1981,7 @@ public class frmMain : Form
 
                 if (strsub.Length == 0)
                 {
-                    string _cc = cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/subfield_undefined", "MARC fields greater than 10 must define a subfield code.");
-                    cglobal.mglobal.RaiseMessage(_cc);
+                    cglobal.mglobal.RaiseMessage(cglobal.cxmlini.LoadDictionary(cglobal.objDoc, "me_tabbed", "messages/subfield_undefined", "MARC fields greater than 10 must define a subfield code."));
                     return ;
                 }
                 else
@@ -2094,12 +2075,10 @@ private void Normalize_File(string sFile)
 {
         string strBuffer;
       
-        char[] charBuffer = new char[8000];
-        char[] octet = charBuffer;
+        char[] octet = new char[8000];
       
        
-        string tempName = System.IO.Path.GetTempFileName();
-        string tempFile = tempName;
+        string tempFile = System.IO.Path.GetTempFileName();
         System.IO.File.Copy(sFile, tempFile, true);
 
         StreamReader temp_read;
@@ -2195,15 +2174,15 @@ private void Normalize_File(string sFile)
                 {
                     if (record.IndexOf((char)30) > -1)
                     {
-                        str_Parse = record.Split(((char) 30).ToString().ToCharArray());
+                        str_Parse = record.Split((char) 30);
                     }
                     else if (record.IndexOf((char)9) > -1)
                     {
-                        str_Parse = record.Split(((char)9).ToString().ToCharArray());
+                        str_Parse = record.Split((char)9);
                     }
                     else
                     {
-                        str_Parse = record.Split(((char)30).ToString().ToCharArray());
+                        str_Parse = record.Split((char)30);
                     }
 
                     if (ghiIndex < Convert.ToInt32(str_Parse[0]))
